@@ -48,7 +48,7 @@ public class ProxyTests
         File.SetLastWriteTime(Template, File.GetLastWriteTime(ProxyDll).AddHours(-1));
         Assert.Contains("13.0.1361.0", RunHost().Output);
         File.SetLastWriteTime(Template, File.GetLastWriteTime(ProxyDll).AddHours(1));
-        Assert.Contains("Draw: RStO12_Tafel_1_Zeile_2_2_V2020_1, 1a13a36a717747e0a429a348c048b0f1.xaml, changed", RunHost().Output);
+        Assert.Contains("Draw" + Line.Replace("13.0.1361.0", "changed"), RunHost().Output);
     }
 
     [Fact]

@@ -49,6 +49,8 @@ public class ProxyTests
         Assert.Contains("13.0.1361.0", RunHost().Output);
         File.SetLastWriteTime(Template, File.GetLastWriteTime(ProxyDll).AddHours(1));
         Assert.Contains("Draw" + Line.Replace("13.0.1361.0", "changed"), RunHost().Output);
+        File.Delete(Template);
+        Assert.Contains("Draw" + Line.Replace("13.0.1361.0", "changed"), RunHost().Output);
     }
 
     [Fact]

@@ -39,10 +39,6 @@ internal class RStO12_Tafel_1_Zeile_2_2_V2020_1 {
                 bNeedCompile = true;
             }
         }
-        else
-        {
-            return;
-        }
 
         if (bNeedCompile)
         {

@@ -46,10 +46,7 @@ internal class RStO12_Tafel_1_Zeile_2_2_V2020_1 {
             string strOutputCodes = ProxyDllTemplate.Replace("%SubassemblyClassName_Proxy%", "RStO12_Tafel_1_Zeile_2_2_V2020_1");
             strOutputCodes = strOutputCodes.Replace("%XamlFileName_Proxy%", "1a13a36a717747e0a429a348c048b0f1");
             strOutputCodes = strOutputCodes.Replace("%Version_Proxy%", "13.0.1361.0");
-            string strReferencedAssembly1 = "System.Windows.Forms.dll";
-            string strReferencedAssembly2 = "Microsoft.CSharp.dll";
-            string strReferencedAssembly3 = "System.dll";
-            string[] strReferencedAssemblies = new string[] { strReferencedAssembly1, strReferencedAssembly2, strReferencedAssembly3 };
+            string[] strReferencedAssemblies = new string[] { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
             if (File.Exists(strDllFile)) File.Delete(strDllFile);
             CompileCodes(strOutputCodes, strReferencedAssemblies, strDllFile);
         }

@@ -59,7 +59,7 @@ internal class RStO12_Tafel_1_Zeile_2_2_V2020_1 {
     {
         try
         {
-            System.Reflection.Assembly assemb = Assembly.LoadFrom(dllFile);
+            Assembly assemb = Assembly.LoadFrom(dllFile);
             Type aType = assemb.GetType("Autodesk.SubassemblyComposer.CivilRuntime.RStO12_Tafel_1_Zeile_2_2_V2020_1", true);
             _DrawMethod = aType.GetMethod("Draw");
             _GetLogicalNamesMethod = aType.GetMethod("GetLogicalNames");
